@@ -19,7 +19,7 @@ namespace IXVEVO.TouchpointAnalyticsClient
     {
         public static int Main()
         {
-            BasicConfigurator.Configure(new ConsoleAppender { Target = ConsoleAppender.ConsoleError, Layout = new PatternLayout("%level %logger - %message%newline") });
+            BasicConfigurator.Configure(new ConsoleAppender { Target = ConsoleAppender.ConsoleError, Layout = new SimpleLayout() });
             var provider = new SystemDriverProvider();
             try
             {

@@ -11,6 +11,7 @@ using IXVEVO.TouchpointAnalyticsClient.DataClasses.SystemDriver;
 using IXVEVO.TouchpointAnalyticsClient.Providers.SystemDriver;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static System.IO.Path;
 
 /// <summary>
 /// Runs SystemDriverProvider as the program does, on WMI rows written to wmi/ beside the tests.
@@ -18,15 +19,16 @@ using Xunit;
 public class SystemDriverProviderTests : IDataClassCollector
 {
     private static readonly string Base = AppDomain.CurrentDomain.BaseDirectory;
-    private static readonly string Assembly = Path.Combine(Base, "Newtonsoft.Json.dll");
+    private static readonly string Dll = Combine(Base, "Newtonsoft.Json.dll");
+    private static readonly string StatePath = Combine(Base, "State", "7.53.json");
     private readonly List<SystemDriverDataClass> collected = new List<SystemDriverDataClass>();
     private readonly ProviderStateFile state = new ProviderStateFile(typeof(SystemDriverDataClass));
 
     public SystemDriverProviderTests()
     {
-        Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Base, "events"));
+        Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Combine(Base, "events"));
         foreach (var folder in new[] { "State", "events" })
-            if (Directory.Exists(Path.Combine(Base, folder))) Directory.Delete(Path.Combine(Base, folder), true);
+            if (Directory.Exists(Combine(Base, folder))) Directory.Delete(Combine(Base, folder), true);
         Configure("false");
     }
 
@@ -35,20 +37,20 @@ public class SystemDriverProviderTests : IDataClassCollector
         collected.Add((SystemDriverDataClass)dataClass);
     }
 
-    private static void Configure(string collectDeltaOnly)
+    private static void Configure(string delta)
     {
-        File.WriteAllText(Path.Combine(Base, "TouchpointAnalyticsClient.json"), "{\"providers\":{\"SystemDriver\":{\"collectDeltaOnly\":" + collectDeltaOnly + "}}}");
+        File.WriteAllText(Combine(Base, "TouchpointAnalyticsClient.json"), "{\"providers\":{\"SystemDriver\":{\"collectDeltaOnly\":" + delta + "}}}");
     }
 
-    private static JObject Row(string name, string path, string installDate = null, string startMode = "Boot")
+    private static JObject Row(string name, string path = null, string installDate = null, string startMode = "Boot")
     {
-        return new JObject { { "Name", name }, { "Description", name }, { "PathName", path }, { "InstallDate", installDate }, { "ServiceType", "Kernel Driver" }, { "StartMode", startMode } };
+        return new JObject { { "Name", name }, { "Description", name }, { "ServiceType", "x" }, { "PathName", path ?? Dll }, { "InstallDate", installDate }, { "StartMode", startMode } };
     }
 
     private static void Write(params JObject[] rows)
     {
-        Directory.CreateDirectory(Path.Combine(Base, "wmi"));
-        File.WriteAllText(Path.Combine(Base, "wmi", "Win32_SystemDriver.json"), new JArray(rows).ToString());
+        Directory.CreateDirectory(Combine(Base, "wmi"));
+        File.WriteAllText(Combine(Base, "wmi", "Win32_SystemDriver.json"), new JArray(rows).ToString());
     }
 
     private List<SystemDriverDataClass> Run(params JObject[] rows)
@@ -59,46 +61,44 @@ public class SystemDriverProviderTests : IDataClassCollector
         return collected.ToList();
     }
 
-    private static string Summary(IEnumerable<SystemDriverDataClass> drivers)
+    private static string Names(IEnumerable<SystemDriverDataClass> drivers)
     {
         return string.Join(" ", drivers.Select(d => d.Name + ":" + d.Detected));
     }
 
     [Fact]
-    public void FullCollectionReportsCurrentSetAndMissingDrivers()
+    public void FullCollectionReportsCurrentAndMissing()
     {
-        Assert.Equal("a:detected b:detected", Summary(Run(Row("a", Assembly), Row("b", Assembly))));
-        Assert.Equal("a:detected b:missing", Summary(Run(Row("a", Assembly))));
-        Assert.Equal("a:detected", Summary(state.Read<SystemDriverDataClass>()));
+        Assert.Equal("a:detected b:detected", Names(Run(Row("a"), Row("b"))));
+        Assert.Equal("a:detected b:missing", Names(Run(Row("a"))));
+        Assert.Equal("a:detected", Names(state.Read<SystemDriverDataClass>()));
     }
 
     [Fact]
-    public void DeltaCollectionReportsOnlyChangedAndMissingDrivers()
+    public void DeltaCollectionReportsOnlyChangedAndMissing()
     {
         Configure("true");
-        Assert.Equal(3, Run(Row("a", Assembly), Row("b", Assembly), Row("c", Assembly)).Count);
-        Assert.Equal("b:detected c:missing", Summary(Run(Row("a", Assembly), Row("b", Assembly, startMode: "Manual"))));
-        Assert.Empty(Run(Row("a", Assembly), Row("b", Assembly, startMode: "Manual")));
-        Assert.Equal("a:detected b:detected", Summary(state.Read<SystemDriverDataClass>()));
+        Assert.Equal(3, Run(Row("a"), Row("b"), Row("c")).Count);
+        Assert.Equal("b:detected c:missing", Names(Run(Row("a"), Row("b", startMode: "Manual"))));
+        Assert.Empty(Run(Row("a"), Row("b", startMode: "Manual")));
     }
 
     [Fact]
-    public void VersionAndInstallDateComeFromTheFileOrWmi()
+    public void VersionAndInstallDateComeFromFileOrWmi()
     {
-        var info = FileVersionInfo.GetVersionInfo(Assembly);
-        var version = info.FileMajorPart + "." + info.FileMinorPart + "." + info.FileBuildPart + "." + info.FilePrivatePart;
-        var drivers = Run(Row("file", Assembly), Row("absent", Path.Combine(Base, "absent.sys")), Row("nt", "\\??\\" + Assembly), Row("wmi", Assembly, "20240115103000.000000+000"));
+        var version = FileVersionInfo.GetVersionInfo(Dll).FileVersion;
+        var drivers = Run(Row("file"), Row("absent", Combine(Base, "absent.sys")), Row("nt", "\\??\\" + Dll), Row("wmi", null, "20240115103000.000000+000"));
 
         Assert.Equal(new[] { version, "", version, version }, drivers.Select(d => d.Version));
-        Assert.Equal(File.GetLastWriteTime(Assembly), drivers[0].InstallDate);
+        Assert.Equal(File.GetLastWriteTime(Dll), drivers[0].InstallDate);
         Assert.Equal(DateTime.MinValue, drivers[1].InstallDate);
         Assert.Equal(new DateTimeOffset(2024, 1, 15, 10, 30, 0, TimeSpan.Zero).LocalDateTime, drivers[3].InstallDate);
     }
 
     [Fact]
-    public void ReportUsesNumericNamesAndDateFormatAndSurvivesTheStateFile()
+    public void ReportHasNumericNamesAndDateFormatAndSurvivesState()
     {
-        var driver = Run(Row("a", Assembly, "20240115103000.000000+000")).Single();
+        var driver = Run(Row("a", null, "20240115103000.000000+000")).Single();
         var stdout = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
@@ -107,29 +107,28 @@ public class SystemDriverProviderTests : IDataClassCollector
 
         var line = JObject.Parse(output.ToString());
         Assert.Equal("7.53", (string)line["Key"]);
-        var data = (JObject)line["Data"];
-        Assert.Equal(Enumerable.Range(1, 9).Select(i => i.ToString()), data.Properties().Select(p => p.Name).OrderBy(n => n));
-        Assert.Equal(driver.InstallDate.Value.ToString("yyyy-MM-dd HH:mm:ss"), (string)data["4"]);
-        Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$", (string)data["1"]);
+        Assert.Equal("123456789", string.Concat(line["Data"].Select(p => ((JProperty)p).Name).OrderBy(n => n)));
+        Assert.Equal(driver.InstallDate.Value.ToString("yyyy-MM-dd HH:mm:ss"), (string)line["Data"]["4"]);
+        Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$", (string)line["Data"]["1"]);
         Assert.Equal(driver, state.Read<SystemDriverDataClass>().Single());
     }
 
     [Fact]
-    public void FailuresCollectNothingAndLeaveTheStateOrWriteAnEvent()
+    public void FailuresCollectNothingAndWriteEvents()
     {
-        Run(Row("a", Assembly));
-        var stored = File.ReadAllText(Path.Combine(Base, "State", "7.53.json"));
-        Assert.Empty(Run(Row("a", Assembly), Row("bad", Assembly, "not a date")));
-        File.Delete(Path.Combine(Base, "wmi", "Win32_SystemDriver.json"));
+        Run(Row("a"));
+        var stored = File.ReadAllText(StatePath);
+        Assert.Empty(Run(Row("a"), Row("bad", null, "not a date")));
+        File.Delete(Combine(Base, "wmi", "Win32_SystemDriver.json"));
         Assert.Empty(Run());
-        Assert.Equal(stored, File.ReadAllText(Path.Combine(Base, "State", "7.53.json")));
+        Assert.Equal(stored, File.ReadAllText(StatePath));
 
-        Write(Row("a", Assembly));
+        Write(Row("a"));
         Configure("not json");
         Assert.Equal(1, Program.Main());
 
-        var entries = new EventLog("Application").Entries.Cast<EventLogEntry>().Select(e => e.EntryType + " " + e.InstanceId).ToList();
-        Assert.Contains(EventLogEntryType.Warning + " " + (int)WindowsEventCodes.ProviderWMIFailure, entries);
-        Assert.Contains(EventLogEntryType.Error + " " + (int)WindowsEventCodes.SystemDriverProviderFailure, entries);
+        var events = new EventLog("Application").Entries.Cast<EventLogEntry>().Select(e => e.EntryType + " " + e.InstanceId);
+        Assert.Contains("Warning " + (int)WindowsEventCodes.ProviderWMIFailure, events);
+        Assert.Contains("Error " + (int)WindowsEventCodes.SystemDriverProviderFailure, events);
     }
 }

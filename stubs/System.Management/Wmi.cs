@@ -1,9 +1,9 @@
-// Stand-in for WMI (System.Management) off Windows: only the members that ProviderDataQuery calls.
+// Stand-in for WMI (System.Management) off Windows, with only the members that ProviderDataQuery calls.
 // "SELECT * FROM <Class>" returns the rows of wmi/<Class>.json beside the program; no file, it throws.
-using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
 
 namespace System.Management
 {
@@ -20,59 +20,19 @@ namespace System.Management
         {
             var className = queryString.Substring(queryString.LastIndexOf(' ') + 1);
             var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "wmi", className + ".json");
-            return new ManagementObjectCollection(JArray.Parse(File.ReadAllText(path)));
+            return JsonConvert.DeserializeObject<ManagementObjectCollection>(File.ReadAllText(path));
         }
     }
 
-    public class ManagementObjectCollection
+    public class ManagementObjectCollection : List<ManagementBaseObject>
     {
-        private readonly JArray rows;
-
-        internal ManagementObjectCollection(JArray rows)
-        {
-            this.rows = rows;
-        }
-
-        public ManagementObjectEnumerator GetEnumerator()
-        {
-            return new ManagementObjectEnumerator(rows);
-        }
-
-        public class ManagementObjectEnumerator
-        {
-            private readonly JArray rows;
-            private int index = -1;
-
-            internal ManagementObjectEnumerator(JArray rows)
-            {
-                this.rows = rows;
-            }
-
-            public ManagementBaseObject Current
-            {
-                get { return new ManagementBaseObject((JObject)rows[index]); }
-            }
-
-            public bool MoveNext()
-            {
-                return ++index < rows.Count;
-            }
-        }
     }
 
-    public class ManagementBaseObject
+    /// <summary>
+    /// One row: its properties by name.
+    /// </summary>
+    public class ManagementBaseObject : Dictionary<string, object>
     {
-        private readonly JObject row;
-
-        internal ManagementBaseObject(JObject row)
-        {
-            this.row = row;
-        }
-
-        public object this[string propertyName]
-        {
-            get { return ((JValue)row[propertyName])?.Value; }
-        }
     }
 
     public static class ManagementDateTimeConverter

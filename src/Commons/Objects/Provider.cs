@@ -8,7 +8,7 @@ using IXVEVO.TouchpointAnalyticsClient.Commons.Utils;
 namespace IXVEVO.TouchpointAnalyticsClient.Commons.Objects
 {
     /// <summary>
-    /// Collects one kind of data class, either in full or as the changes since the state file.
+    /// Collects one kind of data class, in full or as the changes since the state file.
     /// </summary>
     public abstract class Provider
     {
@@ -19,44 +19,43 @@ namespace IXVEVO.TouchpointAnalyticsClient.Commons.Objects
         public abstract WindowsEventCodes DefaultErrorCode { get; }
 
         /// <summary>
-        /// The collector that the delta path reports to.
+        /// The collector of the delta path.
         /// </summary>
         protected IDataClassCollector DataClassCollector { get; set; }
 
         public abstract void CollectNewDataClasses(ProviderStateFile providerStateFile, IDataClassCollector dataClassCollector);
 
         /// <summary>
-        /// Reports only the data classes that are new or changed since the state, then the missing ones.
+        /// Collects the new or changed data classes, then the missing ones.
         /// </summary>
-        protected void MergeAndCollectDataclasses<T>(List<T> currentDataClasses, ProviderStateFile providerStateFile) where T : DataClass, IDetectable
+        protected void MergeAndCollectDataclasses<T>(List<T> current, ProviderStateFile providerStateFile) where T : DataClass, IDetectable
         {
-            var previousDataClasses = providerStateFile.Read<T>();
-            foreach (var dataClass in currentDataClasses.Where(current => !previousDataClasses.Contains(current)))
-                DataClassCollector.Collect(dataClass);
-            CollectMissingAndStoreCurrent(currentDataClasses, previousDataClasses, providerStateFile, DataClassCollector);
+            var previous = providerStateFile.Read<T>();
+            current.Where(dataClass => !previous.Contains(dataClass)).ToList().ForEach(DataClassCollector.Collect);
+            CollectMissingAndStore(current, previous, providerStateFile, DataClassCollector);
         }
 
         /// <summary>
-        /// Reports every current data class, then the missing ones.
+        /// Collects every current data class, then the missing ones.
         /// </summary>
-        protected void CollectCurrentAndMissingDataClasses<T>(List<T> currentDataClasses, ProviderStateFile providerStateFile, IDataClassCollector dataClassCollector) where T : DataClass, IDetectable
+        protected void CollectCurrentAndMissingDataClasses<T>(List<T> current, ProviderStateFile providerStateFile, IDataClassCollector dataClassCollector) where T : DataClass, IDetectable
         {
-            currentDataClasses.ForEach(dataClassCollector.Collect);
-            CollectMissingAndStoreCurrent(currentDataClasses, providerStateFile.Read<T>(), providerStateFile, dataClassCollector);
+            current.ForEach(dataClassCollector.Collect);
+            CollectMissingAndStore(current, providerStateFile.Read<T>(), providerStateFile, dataClassCollector);
         }
 
         /// <summary>
-        /// Reports each stored data class whose ID is gone as "missing", then stores the current set.
+        /// Collects each stored data class whose ID is gone as "missing", then stores the current set.
         /// </summary>
-        private static void CollectMissingAndStoreCurrent<T>(List<T> currentDataClasses, List<T> previousDataClasses, ProviderStateFile providerStateFile, IDataClassCollector dataClassCollector) where T : DataClass, IDetectable
+        private static void CollectMissingAndStore<T>(List<T> current, List<T> previous, ProviderStateFile providerStateFile, IDataClassCollector dataClassCollector) where T : DataClass, IDetectable
         {
-            foreach (var missing in previousDataClasses.Where(previous => currentDataClasses.All(current => current.ID != previous.ID)))
+            foreach (var missing in previous.Where(stored => current.All(dataClass => dataClass.ID != stored.ID)))
             {
                 missing.Detected = "missing";
                 missing.DateTime = DateTime.Now;
                 dataClassCollector.Collect(missing);
             }
-            providerStateFile.Write(currentDataClasses);
+            providerStateFile.Write(current);
         }
 
         protected void LogWindowsEventInformation(string message, WindowsEventCodes code)

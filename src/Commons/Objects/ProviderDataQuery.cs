@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Management;
 
 namespace IXVEVO.TouchpointAnalyticsClient.Commons.Objects
@@ -8,7 +9,7 @@ namespace IXVEVO.TouchpointAnalyticsClient.Commons.Objects
     /// </summary>
     public class ProviderDataQuery
     {
-        private readonly ManagementObjectCollection.ManagementObjectEnumerator rows;
+        private readonly IEnumerator rows;
 
         public ProviderDataQuery(string wql)
         {
@@ -22,7 +23,7 @@ namespace IXVEVO.TouchpointAnalyticsClient.Commons.Objects
 
         public string ReadString(string name)
         {
-            return rows.Current[name]?.ToString();
+            return ((ManagementBaseObject)rows.Current)[name]?.ToString();
         }
 
         /// <summary>
