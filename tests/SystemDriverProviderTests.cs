@@ -78,7 +78,8 @@ public class SystemDriverProviderTests : IDataClassCollector
     public void DeltaCollectionReportsOnlyChangedAndMissing()
     {
         Configure("true");
-        Assert.Equal(3, Run(Row("a"), Row("b"), Row("c")).Count);
+        Assert.Equal(3, Run(Row("a"), Row("b"), Row("c", Combine(Base, "wmi", "Win32_SystemDriver.json"))).Count);
+        Assert.True(new HashSet<SystemDriverDataClass>(state.Read<SystemDriverDataClass>()).SetEquals(collected));
         Assert.Equal("b:detected c:missing", Names(Run(Row("a"), Row("b", startMode: "Manual"))));
         Assert.Empty(Run(Row("a"), Row("b", startMode: "Manual")));
     }
